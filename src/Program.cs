@@ -1,0 +1,13 @@
+using System.ServiceProcess;
+
+namespace SerialInterfaceService
+{
+    static class Program
+    {
+        static void Main()
+        {
+            // Blocks until the service stops; requires launch by the service manager.
+            ServiceBase.Run(new SerialInterfaceService());
+        }
+    }
+}
