@@ -28,9 +28,9 @@ namespace SerialInterfaceService
         {
             // Automatic start applies only at boot, so the service is started here. Winmgmt is
             // started first because the service depends on it.
-            using (ServiceController z = new ServiceController(this.serviceInstaller1.ServiceName))
+            using (ServiceController controller = new ServiceController(this.serviceInstaller1.ServiceName))
             {
-                z.Start();
+                controller.Start();
             }
         }
 
